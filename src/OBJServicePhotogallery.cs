@@ -720,12 +720,12 @@ namespace LMServicePhotogallery
             {
                 if (jsonDataContent["PhotoGalleryId"] != null)
                 {
-                    CurrentPhotogallery.id = Convert.ToInt32(jsonDataContent["PhotoGalleryId"]);
+                    CurrentPhotogallery.id = Convert.ToInt32(jsonDataContent["PhotoGalleryId"].ToString());
                 }
 
                 if (jsonDataContent["PhotoGalleryAlbumId"] != null)
                 {
-                    CurrentPhotogallery.SelectedAlbum.id = Convert.ToInt32(jsonDataContent["PhotoGalleryAlbumId"]);
+                    CurrentPhotogallery.SelectedAlbum.id = Convert.ToInt32(jsonDataContent["PhotoGalleryAlbumId"].ToString());
                 }
                 else
                 {

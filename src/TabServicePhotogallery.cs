@@ -249,6 +249,12 @@ namespace LMServicePhotogallery
             Init();
         }
 
+        public void Init()
+        {
+            FillServicePhotogalleryTab();
+            m_blnInitDone = true;
+        }
+
         private void FillServicePhotogalleryTab()
         {
             // A cached list is reused; only when nothing has been loaded yet is a background fetch

@@ -2,12 +2,18 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using LMWebCreatorKernelRes10;
+using LMHypKernelWrp10;
 using LMServicePhotogallery.Model;
 
 namespace LMServicePhotogallery.WebService
 {
     public class PhotogalleryWebService : WebServicesManager
     {
+        public PhotogalleryWebService(ref CLMKernel kernel) : base(ref kernel)
+        {
+            serviceName = "photogallery";
+        }
+
         /// <summary>
         /// Returns an empty list when the service description or the response is missing; the JSON
         /// result is returned as parsed and may be null.
