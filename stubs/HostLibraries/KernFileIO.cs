@@ -1,4 +1,5 @@
 // Stands in for the host program's library KernFileIO: a page file, written and read line by line.
+using System.Collections.Generic;
 using System.IO;
 
 namespace KernFileIO
@@ -6,7 +7,7 @@ namespace KernFileIO
     public class KernFileIO
     {
         private readonly string m_path;
-        private StreamReader m_reader;
+        private Queue<string> m_lines;
 
         public KernFileIO(string path)
         {
@@ -20,13 +21,8 @@ namespace KernFileIO
 
         public void LoadStringReadLine(ref string line)
         {
-            if (m_reader == null) m_reader = new StreamReader(m_path);
-            line = m_reader.ReadLine();
-        }
-
-        public void Close()
-        {
-            if (m_reader != null) m_reader.Dispose();
+            if (m_lines == null) m_lines = new Queue<string>(File.ReadAllLines(m_path));
+            line = m_lines.Count > 0 ? m_lines.Dequeue() : null;
         }
     }
 }
