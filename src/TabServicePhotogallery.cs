@@ -360,8 +360,11 @@ namespace LMServicePhotogallery
             if (m_blnInitDone && m_instancesListIsReady)
             {
                 // Albums are refilled before the current gallery changes, so their preselection
-                // reads the new gallery's model.
+                // reads the new gallery's model. The refill's own selection event is ignored, as
+                // it would push an undo step and give the previous gallery this one's album.
+                m_instancesListIsReady = false;
                 fillCbxAlbums();
+                m_instancesListIsReady = true;
 
                 object refWrp = m_objwrp;
                 // The undo state is saved before the object changes.
