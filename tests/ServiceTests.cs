@@ -18,8 +18,10 @@ namespace LMServicePhotogallery.Tests
 
         private static void ReGenerateAndWait(OBJServicePhotogallery element)
         {
+            // Its own name, so that a redraw asked for by another test's element doesn't count.
+            element.m_objectwrp.objectname = "snapshot";
             bool redrawn = false;
-            System.Action<string> handler = name => redrawn = true;
+            System.Action<string> handler = name => redrawn |= name == "snapshot";
             Host.Kernel.SizeChanged += handler;
             element.ReGenerate();
             Host.WaitFor(() => redrawn);
@@ -44,6 +46,13 @@ namespace LMServicePhotogallery.Tests
             ReGenerateAndWait(element);
             Assert.Equal(new Size(200, 100), element.m_snappyShot.Size);
             Assert.Equal(Color.SteelBlue.ToArgb(), DrawnCorner(element).ToArgb());
+
+            using (Bitmap thumbnail = new Bitmap(50, 50))
+            {
+                element.DrawThumbnail(Graphics.FromImage(thumbnail), 50, 50);
+                Assert.Equal(0, thumbnail.GetPixel(25, 5).A);
+                Assert.Equal(Color.SteelBlue.ToArgb(), thumbnail.GetPixel(25, 25).ToArgb());
+            }
         }
 
         [Fact]

@@ -57,6 +57,7 @@ namespace LMServicePhotogallery.Tests
             Assert.Null(element.CurrentPhotogallery);
             Assert.Equal(0, Find<ComboBox>(tab, "cbxAlbums").Items.Count);
             Assert.False(Find<CheckBox>(tab, "AlbumButtonVisibleCheckBox").Enabled);
+            Assert.Matches(@"^http://127\.0\.0\.1:\d+/edit\?access_token=\w+&locale=en-US$", element.getInstancesEditURL());
         }
 
         [Fact]
