@@ -39,6 +39,11 @@ namespace LMServicePhotogallery
         public Photogallery CurrentPhotogallery { get; set; }
         public PhotogalleryWebService WebService { get; private set; }
         public Bitmap m_snappyShot = null;
+        /// <summary>
+        /// Held by Draw and DrawThumbnail while they use m_snappyShot, and by the download while it
+        /// replaces or disposes of it.
+        /// </summary>
+        private readonly object m_snappyShotLock = new object();
 
         /// <summary>
         /// Set to true only after a download succeeds. It is cleared when a new download starts, so
@@ -110,7 +115,7 @@ namespace LMServicePhotogallery
             {
                 m_objectwrp.floating = 1;
                 m_objectwrp.IsFullWidth = 1;
-                m_objectwrp.margin_top = 3; m_objectwrp.margin_bottom = 3; m_objectwrp.margin_left = 0; m_objectwrp.margin_left = 0;
+                m_objectwrp.margin_top = 3; m_objectwrp.margin_bottom = 3; m_objectwrp.margin_left = 0; m_objectwrp.margin_right = 0;
             }
         }
 
@@ -230,10 +235,10 @@ namespace LMServicePhotogallery
                         i = 0;
                     }
                     // Edge blocks shrink to fit inside the image. For example, with a width of 250
-                    // and i = 240, W becomes 250 - 240 - 1 = 9.
-                    if (i + W >= originalBitmap.Width)
+                    // and i = 240, W becomes 250 - 240 = 10.
+                    if (i + W > originalBitmap.Width)
                     {
-                        W = originalBitmap.Width - i - 1;
+                        W = originalBitmap.Width - i;
                     }
                     // A block with no width or height ends the inner loop for this column.
                     if (W <= 0)
@@ -245,9 +250,9 @@ namespace LMServicePhotogallery
                     {
                         j = 0;
                     }
-                    if (j + H >= originalBitmap.Height)
+                    if (j + H > originalBitmap.Height)
                     {
-                        H = originalBitmap.Height - j - 1;
+                        H = originalBitmap.Height - j;
                     }
                     if (H <= 0)
                     {
@@ -304,6 +309,7 @@ namespace LMServicePhotogallery
                     brsh.Dispose();
                 }
             }
+            gfxMain.Dispose();
             return b;
         }
 
@@ -313,41 +319,53 @@ namespace LMServicePhotogallery
         /// </summary>
         public override void Draw(Graphics graf, int xi, int yi, int wi, int hi)
         {
-            if (CurrentPhotogallery != null && m_snappyShot != null)
+            lock (m_snappyShotLock)
             {
-                if (m_snappyShotIsReady == true)
+                if (CurrentPhotogallery != null && m_snappyShot != null)
                 {
-                    graf.DrawImage(m_snappyShot, xi, yi, wi, hi);
+                    if (m_snappyShotIsReady == true)
+                    {
+                        graf.DrawImage(m_snappyShot, xi, yi, wi, hi);
+                    }
+                    else
+                    {
+                        using (Bitmap pixelated = PixelateImage(ref m_snappyShot))
+                        {
+                            graf.DrawImage(pixelated, xi, yi, wi, hi);
+                        }
+                    }
                 }
                 else
                 {
-                    graf.DrawImage(PixelateImage(ref m_snappyShot), xi, yi, wi, hi);
+                    using (SolidBrush brush = new SolidBrush(Color.FromArgb(255, 200, 200, 200)))
+                    {
+                        graf.FillRectangle(brush, xi, yi, wi, hi);
+                    }
+                    graf.DrawRectangle(Pens.Black, xi, yi, wi - 1, hi - 1);
+                    // Centring offset, rounded. For example, a width of 250 with a 65-pixel image
+                    // gives (185 / 2.0) + 0.5 = 93.
+                    int xo = Convert.ToInt32(((m_objectwrp.w - m_bmpDraw.Width) / 2.0) + 0.5);
+                    int yo = Convert.ToInt32(((m_objectwrp.h - m_bmpDraw.Height) / 2.0) + 0.5);
+                    graf.DrawImage(m_bmpDraw, xi + xo, yi + yo);
                 }
-            }
-            else
-            {
-                graf.FillRectangle(new SolidBrush(Color.FromArgb(255, 200, 200, 200)), xi, yi, wi, hi);
-                graf.DrawRectangle(Pens.Black, xi, yi, wi - 1, hi - 1);
-                // Centring offset, rounded. For example, a width of 250 with a 65-pixel image
-                // gives (185 / 2.0) + 0.5 = 93.
-                int xo = Convert.ToInt32(((m_objectwrp.w - m_bmpDraw.Width) / 2.0) + 0.5);
-                int yo = Convert.ToInt32(((m_objectwrp.h - m_bmpDraw.Height) / 2.0) + 0.5);
-                graf.DrawImage(m_bmpDraw, xi + xo, yi + yo);
             }
         }
 
         public override void DrawThumbnail(Graphics graf, int wi, int hi)
         {
-            if (m_snappyShot != null)
+            lock (m_snappyShotLock)
             {
-                int l = 0, t = 0, w = 0, h = 0;
-                // Fits the snapshot into the thumbnail while keeping the object's proportions.
-                m_vbh.GetBestFitRect(m_objectwrp.w, m_objectwrp.h, wi, hi, out l, out t, out w, out h);
-                graf.DrawImage(m_snappyShot, l, t, w, h);
-            }
-            else if (m_bmpThumbnail != null)
-            {
-                graf.DrawImage(m_bmpThumbnail, 0, 0, wi, hi);
+                if (m_snappyShot != null)
+                {
+                    int l = 0, t = 0, w = 0, h = 0;
+                    // Fits the snapshot into the thumbnail while keeping the object's proportions.
+                    m_vbh.GetBestFitRect(m_objectwrp.w, m_objectwrp.h, wi, hi, out l, out t, out w, out h);
+                    graf.DrawImage(m_snappyShot, l, t, w, h);
+                }
+                else if (m_bmpThumbnail != null)
+                {
+                    graf.DrawImage(m_bmpThumbnail, 0, 0, wi, hi);
+                }
             }
         }
 
@@ -568,20 +586,34 @@ namespace LMServicePhotogallery
 
                 string url = getPhotogallerySnappyShotUrl();
 
-                WebClient wc = new WebClient();
-                // The snapshot is requested at the object's current size.
-                m_snappyShot = (Bitmap)Image.FromStream(new MemoryStream(wc.DownloadData(url)));
-                m_snappyShotIsReady = true;
+                using (WebClient wc = new WebClient())
+                {
+                    // The snapshot is requested at the object's current size, and replaces the
+                    // previous one only while Draw is not using it.
+                    Bitmap snappyShot = (Bitmap)Image.FromStream(new MemoryStream(wc.DownloadData(url)));
+                    lock (m_snappyShotLock)
+                    {
+                        if (m_snappyShot != null)
+                        {
+                            m_snappyShot.Dispose();
+                        }
+                        m_snappyShot = snappyShot;
+                        m_snappyShotIsReady = true;
+                    }
+                }
             }
             catch (Exception)
             {
                 m_isLoadinSnappyShot = false;
-                if (m_snappyShot != null)
+                lock (m_snappyShotLock)
                 {
-                    m_snappyShot.Dispose();
+                    if (m_snappyShot != null)
+                    {
+                        m_snappyShot.Dispose();
+                    }
+                    m_snappyShot = null;
+                    m_snappyShotIsReady = false;
                 }
-                m_snappyShot = null;
-                m_snappyShotIsReady = false;
             }
 
             try

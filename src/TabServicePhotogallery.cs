@@ -373,7 +373,11 @@ namespace LMServicePhotogallery
                 var photogallery = cbxPhotogalleries.SelectedItem as PhotogalleryViewModel;
                 m_obj.CurrentPhotogallery = photogallery.ID <= 0 ? null : photogallery.GetModel();
                 m_obj.ReGenerate();
+                // The box's own change event is ignored too, as it would overwrite this gallery's
+                // saved albums button setting.
+                m_instancesListIsReady = false;
                 UpdateAlbumsButtonCheckbox();
+                m_instancesListIsReady = true;
             }
         }
 
@@ -407,6 +411,7 @@ namespace LMServicePhotogallery
             // ShowDialog blocks; FormClosed then reloads the list, since galleries may have been
             // edited in the browser.
             m_formWebServicesBrowser.ShowDialog();
+            m_formWebServicesBrowser.Dispose();
         }
 
         private void FormWebServicesBrowser_FormClosed(object sender, FormClosedEventArgs e)
@@ -425,12 +430,13 @@ namespace LMServicePhotogallery
                 // Selection handlers stay inactive from here until the completed handler rebuilds
                 // the combos.
                 m_instancesListIsReady = false;
-                // Any failure is swallowed, so e.Result stays null and the completed handler
-                // returns without changing the tab.
+                // A failure is handed to the completed handler, which shows it and leaves the tab
+                // as it was.
                 e.Result = m_obj.WebService.GetPhotogalleries();
             }
-            catch
+            catch (Exception ex)
             {
+                e.Result = ex;
             }
         }
 
@@ -438,8 +444,14 @@ namespace LMServicePhotogallery
         {
             try
             {
-                if (e.Result == null)
+                if (e.Result == null || e.Result is Exception)
                 {
+                    // The list already in the combos stays selectable.
+                    m_instancesListIsReady = true;
+                    if (e.Result != null)
+                    {
+                        MessageBox.Show(((Exception)e.Result).Message);
+                    }
                     return;
                 }
                 // The cache is replaced by the fresh list; the current gallery is then updated

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using LMServicePhotogallery.Model;
@@ -81,6 +82,25 @@ namespace LMServicePhotogallery.Tests
             Assert.False(button.Enabled);
         }
 
+        // Closes the first window that opens, and gives back its title.
+        private static Func<string> CloseWindowWhenShown()
+        {
+            string shown = null;
+            Timer closer = new Timer { Interval = 100 };
+            closer.Tick += (sender, e) =>
+            {
+                Form window = Application.OpenForms.OfType<Form>().FirstOrDefault();
+                if (window != null)
+                {
+                    closer.Stop();
+                    shown = window.Text;
+                    window.Close();
+                }
+            };
+            closer.Start();
+            return () => shown;
+        }
+
         [Fact]
         public void ManageOpensTheEditPageAndClosingFetchesTheListAgain()
         {
@@ -88,22 +108,32 @@ namespace LMServicePhotogallery.Tests
             element.CurrentPhotogallery = new Photogallery { id = 1 };
             Control tab = ShowTab(element);
             var before = element.m_photogalleriesItemsFromRespone;
-            string shown = null;
-            Timer closer = new Timer { Interval = 100 };
-            closer.Tick += (sender, e) =>
-            {
-                Form browser = Application.OpenForms.OfType<FormWebServicesBrowser>().FirstOrDefault();
-                if (browser != null)
-                {
-                    closer.Stop();
-                    shown = browser.Text;
-                    browser.Close();
-                }
-            };
-            closer.Start();
+            Func<string> shown = CloseWindowWhenShown();
             Find<Button>(tab, "btnManage").PerformClick();
-            Assert.Matches(@"^http://127\.0\.0\.1:\d+/edit/en/1\?access_token=\w+&locale=en-US$", shown);
+            Assert.Matches(@"^http://127\.0\.0\.1:\d+/edit/en/1\?access_token=\w+&locale=en-US$", shown());
             Host.WaitFor(() => element.m_photogalleriesItemsFromRespone != before);
+        }
+
+        [Fact]
+        public void AFailedLoadIsShownAndTheListAlreadyThereStaysSelectable()
+        {
+            Control tab = ShowTab(Host.Place());
+            string address = Environment.GetEnvironmentVariable("PHOTOGALLERY_SERVICE_URL");
+            // An address that answers with a web page instead of the service.
+            Environment.SetEnvironmentVariable("PHOTOGALLERY_SERVICE_URL", address + "edit?");
+            OBJServicePhotogallery other = Host.Place();
+            try
+            {
+                Func<string> shown = CloseWindowWhenShown();
+                other.ShowTabElement(new TabPage());
+                Host.WaitFor(() => shown() != null);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PHOTOGALLERY_SERVICE_URL", address);
+            }
+            Find<ComboBox>(tab, "cbxPhotogalleries").SelectedIndex = 2;
+            Assert.Equal("Family", other.CurrentPhotogallery.name);
         }
     }
 }

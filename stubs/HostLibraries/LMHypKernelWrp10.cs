@@ -9,7 +9,7 @@ namespace LMHypKernelWrp10
     {
         public string objectname;
         public string dllname;
-        public int w, h, floating, IsFullWidth, margin_top, margin_bottom, margin_left;
+        public int w, h, floating, IsFullWidth, margin_top, margin_bottom, margin_left, margin_right;
         private CLMKernel m_kernel;
 
         public CLMObject(CLMKernel kernel)
