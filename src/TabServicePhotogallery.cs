@@ -360,11 +360,12 @@ namespace LMServicePhotogallery
             if (m_blnInitDone && m_instancesListIsReady)
             {
                 // Albums are refilled before the current gallery changes, so their preselection
-                // reads the new gallery's model. The refill's own selection event is ignored, as
-                // it would push an undo step and give the previous gallery this one's album.
+                // reads the new gallery's model. The events that this handler's own refills raise
+                // are ignored: the album list's would push an undo step and give the previous
+                // gallery this one's album, and the albums button box's would overwrite this
+                // gallery's saved setting.
                 m_instancesListIsReady = false;
                 fillCbxAlbums();
-                m_instancesListIsReady = true;
 
                 object refWrp = m_objwrp;
                 // The undo state is saved before the object changes.
@@ -373,9 +374,6 @@ namespace LMServicePhotogallery
                 var photogallery = cbxPhotogalleries.SelectedItem as PhotogalleryViewModel;
                 m_obj.CurrentPhotogallery = photogallery.ID <= 0 ? null : photogallery.GetModel();
                 m_obj.ReGenerate();
-                // The box's own change event is ignored too, as it would overwrite this gallery's
-                // saved albums button setting.
-                m_instancesListIsReady = false;
                 UpdateAlbumsButtonCheckbox();
                 m_instancesListIsReady = true;
             }
