@@ -20,7 +20,7 @@ namespace LMServicePhotogallery
     /// <summary>
     /// Design-time page object for a hosted photo gallery. The chosen gallery is kept in
     /// CurrentPhotogallery, and a preview snapshot is downloaded in the background into
-    /// m_snappyShot.
+    /// m_snapshot.
     /// </summary>
     public class OBJServicePhotogallery : CLMManageObject
     {
@@ -38,24 +38,24 @@ namespace LMServicePhotogallery
         public List<Photogallery> m_photogalleriesItemsFromRespone;
         public Photogallery CurrentPhotogallery { get; set; }
         public PhotogalleryWebService WebService { get; private set; }
-        public Bitmap m_snappyShot = null;
+        public Bitmap m_snapshot = null;
         /// <summary>
-        /// Held by Draw and DrawThumbnail while they use m_snappyShot, and by the download while it
+        /// Held by Draw and DrawThumbnail while they use m_snapshot, and by the download while it
         /// replaces or disposes of it.
         /// </summary>
-        private readonly object m_snappyShotLock = new object();
+        private readonly object m_snapshotLock = new object();
 
         /// <summary>
         /// Set to true only after a download succeeds. It is cleared when a new download starts, so
         /// Draw pixelates the previous snapshot until the new one arrives.
         /// </summary>
-        private bool m_snappyShotIsReady = false;
+        private bool m_snapshotIsReady = false;
         /// <summary>
         /// Set while a download runs. GetAnchorFlags reads it to hide the anchor hints during
         /// loading.
         /// </summary>
-        private bool m_isLoadinSnappyShot = false;
-        BackgroundWorker bgWorkerGetSnappyShot;
+        private bool m_isLoadingSnapshot = false;
+        BackgroundWorker bgWorkerGetSnapshot;
 
         public void InitializeContent()
         {
@@ -92,9 +92,9 @@ namespace LMServicePhotogallery
 
             // DoWork runs on a worker thread. RunWorkerCompleted is raised after DoWork returns,
             // whatever the download's outcome.
-            bgWorkerGetSnappyShot = new BackgroundWorker();
-            bgWorkerGetSnappyShot.DoWork += bgWorkerGetSnappyShot_DoWork;
-            bgWorkerGetSnappyShot.RunWorkerCompleted += bgWorkerGetSnappyShot_RunWorkerCompleted;
+            bgWorkerGetSnapshot = new BackgroundWorker();
+            bgWorkerGetSnapshot.DoWork += bgWorkerGetSnapshot_DoWork;
+            bgWorkerGetSnapshot.RunWorkerCompleted += bgWorkerGetSnapshot_RunWorkerCompleted;
 
 
             //create images
@@ -319,17 +319,17 @@ namespace LMServicePhotogallery
         /// </summary>
         public override void Draw(Graphics graf, int xi, int yi, int wi, int hi)
         {
-            lock (m_snappyShotLock)
+            lock (m_snapshotLock)
             {
-                if (CurrentPhotogallery != null && m_snappyShot != null)
+                if (CurrentPhotogallery != null && m_snapshot != null)
                 {
-                    if (m_snappyShotIsReady == true)
+                    if (m_snapshotIsReady == true)
                     {
-                        graf.DrawImage(m_snappyShot, xi, yi, wi, hi);
+                        graf.DrawImage(m_snapshot, xi, yi, wi, hi);
                     }
                     else
                     {
-                        using (Bitmap pixelated = PixelateImage(ref m_snappyShot))
+                        using (Bitmap pixelated = PixelateImage(ref m_snapshot))
                         {
                             graf.DrawImage(pixelated, xi, yi, wi, hi);
                         }
@@ -353,14 +353,14 @@ namespace LMServicePhotogallery
 
         public override void DrawThumbnail(Graphics graf, int wi, int hi)
         {
-            lock (m_snappyShotLock)
+            lock (m_snapshotLock)
             {
-                if (m_snappyShot != null)
+                if (m_snapshot != null)
                 {
                     int l = 0, t = 0, w = 0, h = 0;
                     // Fits the snapshot into the thumbnail while keeping the object's proportions.
                     m_vbh.GetBestFitRect(m_objectwrp.w, m_objectwrp.h, wi, hi, out l, out t, out w, out h);
-                    graf.DrawImage(m_snappyShot, l, t, w, h);
+                    graf.DrawImage(m_snapshot, l, t, w, h);
                 }
                 else if (m_bmpThumbnail != null)
                 {
@@ -577,42 +577,42 @@ namespace LMServicePhotogallery
         /// snapshot or the placeholder. A failure disposes of the previous snapshot, so Draw falls
         /// back to the placeholder.
         /// </summary>
-        private void bgWorkerGetSnappyShot_DoWork(object sender, DoWorkEventArgs e)
+        private void bgWorkerGetSnapshot_DoWork(object sender, DoWorkEventArgs e)
         {
             try
             {
-                m_isLoadinSnappyShot = true;
-                m_snappyShotIsReady = false;
+                m_isLoadingSnapshot = true;
+                m_snapshotIsReady = false;
 
-                string url = getPhotogallerySnappyShotUrl();
+                string url = getPhotogallerySnapshotUrl();
 
                 using (WebClient wc = new WebClient())
                 {
                     // The snapshot is requested at the object's current size, and replaces the
                     // previous one only while Draw is not using it.
-                    Bitmap snappyShot = (Bitmap)Image.FromStream(new MemoryStream(wc.DownloadData(url)));
-                    lock (m_snappyShotLock)
+                    Bitmap snapshot = (Bitmap)Image.FromStream(new MemoryStream(wc.DownloadData(url)));
+                    lock (m_snapshotLock)
                     {
-                        if (m_snappyShot != null)
+                        if (m_snapshot != null)
                         {
-                            m_snappyShot.Dispose();
+                            m_snapshot.Dispose();
                         }
-                        m_snappyShot = snappyShot;
-                        m_snappyShotIsReady = true;
+                        m_snapshot = snapshot;
+                        m_snapshotIsReady = true;
                     }
                 }
             }
             catch (Exception)
             {
-                m_isLoadinSnappyShot = false;
-                lock (m_snappyShotLock)
+                m_isLoadingSnapshot = false;
+                lock (m_snapshotLock)
                 {
-                    if (m_snappyShot != null)
+                    if (m_snapshot != null)
                     {
-                        m_snappyShot.Dispose();
+                        m_snapshot.Dispose();
                     }
-                    m_snappyShot = null;
-                    m_snappyShotIsReady = false;
+                    m_snapshot = null;
+                    m_snapshotIsReady = false;
                 }
             }
 
@@ -625,11 +625,11 @@ namespace LMServicePhotogallery
             }
         }
 
-        private void bgWorkerGetSnappyShot_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void bgWorkerGetSnapshot_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             try
             {
-                m_isLoadinSnappyShot = false;
+                m_isLoadingSnapshot = false;
                 m_kernel.ReflectSizeChange(m_objectwrp.objectname);
             }
             catch (Exception)
@@ -643,7 +643,7 @@ namespace LMServicePhotogallery
         /// Throws when no gallery is chosen. DoWork catches this and clears the snapshot. An
         /// album's image route takes precedence over the gallery's.
         /// </summary>
-        private string getPhotogallerySnappyShotUrl()
+        private string getPhotogallerySnapshotUrl()
         {
 
             string imagepath;
@@ -666,10 +666,10 @@ namespace LMServicePhotogallery
 
             // For example, a 250x250 object with the albums button visible gives
             // "<image>?width=250px&height=250px&quality=0&albumsButtonVisible=1".
-            string SHRoute = "{0}?width={1}px&height={2}px&quality=0&albumsButtonVisible={3}";
-            string snappyShotUrl = string.Format(SHRoute, urlSrc, m_objectwrp.w.ToString(), m_objectwrp.h.ToString(), (Convert.ToInt32(CurrentPhotogallery.AlbumsButtonVisible)).ToString());
+            string snapshotRoute = "{0}?width={1}px&height={2}px&quality=0&albumsButtonVisible={3}";
+            string snapshotUrl = string.Format(snapshotRoute, urlSrc, m_objectwrp.w.ToString(), m_objectwrp.h.ToString(), (Convert.ToInt32(CurrentPhotogallery.AlbumsButtonVisible)).ToString());
 
-            return snappyShotUrl;
+            return snapshotUrl;
         }
 
 
@@ -710,9 +710,9 @@ namespace LMServicePhotogallery
                 return;
             }
 
-            if (!bgWorkerGetSnappyShot.IsBusy)
+            if (!bgWorkerGetSnapshot.IsBusy)
             {
-                bgWorkerGetSnappyShot.RunWorkerAsync();
+                bgWorkerGetSnapshot.RunWorkerAsync();
             }
 
             return;
@@ -725,10 +725,10 @@ namespace LMServicePhotogallery
             bMove = true;
             bForceProportional = false;
             // Anchor hints are hidden while a snapshot is loading.
-            bLeft = m_isLoadinSnappyShot == false;
-            bTop = m_isLoadinSnappyShot == false;
-            bRight = m_isLoadinSnappyShot == false;
-            bBottom = m_isLoadinSnappyShot == false;
+            bLeft = m_isLoadingSnapshot == false;
+            bTop = m_isLoadingSnapshot == false;
+            bRight = m_isLoadingSnapshot == false;
+            bBottom = m_isLoadingSnapshot == false;
         }
 
         public override bool WantAdvancedVisualActions()

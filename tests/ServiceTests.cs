@@ -44,7 +44,7 @@ namespace LMServicePhotogallery.Tests
             OBJServicePhotogallery element = Host.Place();
             element.CurrentPhotogallery = element.WebService.GetPhotogalleries()[0];
             ReGenerateAndWait(element);
-            Assert.Equal(new Size(200, 100), element.m_snappyShot.Size);
+            Assert.Equal(new Size(200, 100), element.m_snapshot.Size);
             Assert.Equal(Color.SteelBlue.ToArgb(), DrawnCorner(element).ToArgb());
 
             using (Bitmap thumbnail = new Bitmap(50, 50))
@@ -60,7 +60,7 @@ namespace LMServicePhotogallery.Tests
         {
             OBJServicePhotogallery element = Host.Place();
             ReGenerateAndWait(element);
-            Assert.Null(element.m_snappyShot);
+            Assert.Null(element.m_snapshot);
             Assert.Equal(Color.FromArgb(200, 200, 200).ToArgb(), DrawnCorner(element).ToArgb());
         }
 
