@@ -35,7 +35,7 @@ namespace LMServicePhotogallery
         private ResourceManager m_ResMan;
 
         //webservice stuff
-        public List<Photogallery> m_photogalleriesItemsFromRespone;
+        public List<Photogallery> m_photogalleriesItemsFromResponse;
         public Photogallery CurrentPhotogallery { get; set; }
         public PhotogalleryWebService WebService { get; private set; }
         public Bitmap m_snapshot = null;

@@ -33,7 +33,6 @@ namespace LMServicePhotogallery
         internal Panel PanelTop;
         internal Panel PanelName;
         internal UCManageNameAndAlt UcManageNameAndAlt1;
-        private Button _btnLoadPhotogalleries;
         private ResourceManager ResMan;
         private ComboBox cbxPhotogalleries;
         private Button btnLoadPhotogalleries;
@@ -259,9 +258,9 @@ namespace LMServicePhotogallery
         {
             // A cached list is reused; only when nothing has been loaded yet is a background fetch
             // started, and never while one is running.
-            if (m_obj.m_photogalleriesItemsFromRespone != null)
+            if (m_obj.m_photogalleriesItemsFromResponse != null)
             {
-                fillCbxPhotogalleries(m_obj.m_photogalleriesItemsFromRespone);
+                fillCbxPhotogalleries(m_obj.m_photogalleriesItemsFromResponse);
                 fillCbxAlbums();
                 UpdateAlbumsButtonCheckbox();
             }
@@ -387,16 +386,16 @@ namespace LMServicePhotogallery
                 m_kernel.PushUndoModifyObject(ref refWrp, false);
 
                 var selectedAlbum = cbxAlbums.SelectedItem as AlbumViewModel;
-                var selectedPhotogaery = cbxPhotogalleries.SelectedItem as PhotogalleryViewModel;
+                var selectedPhotogallery = cbxPhotogalleries.SelectedItem as PhotogalleryViewModel;
 
                 // Choosing the default album stores null, so the element follows the gallery's
                 // default rather than a fixed album.
                 m_obj.CurrentPhotogallery.SelectedAlbum = selectedAlbum.ID == m_obj.CurrentPhotogallery.defaultAlbumId ? null : selectedAlbum.GetModel();
 
-                if (selectedPhotogaery != null)
+                if (selectedPhotogallery != null)
                 {
                     // Keeps the list model in step, so a later refill preselects the same album.
-                    selectedPhotogaery.GetModel().SelectedAlbum = m_obj.CurrentPhotogallery.SelectedAlbum;
+                    selectedPhotogallery.GetModel().SelectedAlbum = m_obj.CurrentPhotogallery.SelectedAlbum;
                 }
 
                 m_obj.ReGenerate();
@@ -454,8 +453,8 @@ namespace LMServicePhotogallery
                 }
                 // The cache is replaced by the fresh list; the current gallery is then updated
                 // from the matching entry, keeping its saved album and button setting.
-                m_obj.m_photogalleriesItemsFromRespone = e.Result as List<Photogallery>;
-                foreach (Photogallery photogallery in m_obj.m_photogalleriesItemsFromRespone)
+                m_obj.m_photogalleriesItemsFromResponse = e.Result as List<Photogallery>;
+                foreach (Photogallery photogallery in m_obj.m_photogalleriesItemsFromResponse)
                 {
                     if (m_obj.CurrentPhotogallery != null && photogallery.id == m_obj.CurrentPhotogallery.id)
                     {
@@ -467,7 +466,7 @@ namespace LMServicePhotogallery
                     }
                 }
 
-                fillCbxPhotogalleries(m_obj.m_photogalleriesItemsFromRespone);
+                fillCbxPhotogalleries(m_obj.m_photogalleriesItemsFromResponse);
                 fillCbxAlbums();
                 UpdateAlbumsButtonCheckbox();
                 // Set only after the combos are filled, so filling them does not regenerate or

@@ -21,7 +21,7 @@ namespace LMServicePhotogallery.Tests
             TabPage page = new TabPage();
             element.ShowTabElement(page);
             Control tab = page.Controls[0];
-            Host.WaitFor(() => element.m_photogalleriesItemsFromRespone != null && Find<ComboBox>(tab, "cbxPhotogalleries").Items.Count == 3);
+            Host.WaitFor(() => element.m_photogalleriesItemsFromResponse != null && Find<ComboBox>(tab, "cbxPhotogalleries").Items.Count == 3);
             return tab;
         }
 
@@ -43,9 +43,9 @@ namespace LMServicePhotogallery.Tests
             Assert.Equal("Beach", ((AlbumViewModel)albums.SelectedItem).Name);
             Assert.Single(Host.Kernel.UndoSteps);
 
-            var before = element.m_photogalleriesItemsFromRespone;
+            var before = element.m_photogalleriesItemsFromResponse;
             Find<Button>(tab, "btnLoadPhotogalleries").PerformClick();
-            Host.WaitFor(() => element.m_photogalleriesItemsFromRespone != before);
+            Host.WaitFor(() => element.m_photogalleriesItemsFromResponse != before);
         }
 
         [Fact]
@@ -107,11 +107,11 @@ namespace LMServicePhotogallery.Tests
             OBJServicePhotogallery element = Host.Place();
             element.CurrentPhotogallery = new Photogallery { id = 1 };
             Control tab = ShowTab(element);
-            var before = element.m_photogalleriesItemsFromRespone;
+            var before = element.m_photogalleriesItemsFromResponse;
             Func<string> shown = CloseWindowWhenShown();
             Find<Button>(tab, "btnManage").PerformClick();
             Assert.Matches(@"^http://127\.0\.0\.1:\d+/edit/en/1\?access_token=\w+&locale=en-US$", shown());
-            Host.WaitFor(() => element.m_photogalleriesItemsFromRespone != before);
+            Host.WaitFor(() => element.m_photogalleriesItemsFromResponse != before);
         }
 
         [Fact]
