@@ -165,9 +165,7 @@ namespace LMServicePhotogallery
 
         public override string SetPageMarkerTag()
         {
-            string strPageMarker = "ServicePhotogallery {";
-
-            return strPageMarker;
+            return "ServicePhotogallery {";
         }
 
         /// <summary>
@@ -195,7 +193,7 @@ namespace LMServicePhotogallery
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 
@@ -210,9 +208,8 @@ namespace LMServicePhotogallery
         //pixelation filter that takes in a bitmap and creates a pixelation version. This is just a cool thing that I used to look at sample code, and thought I would share.
         private Bitmap PixelateImage(ref Bitmap originalBitmap)
         {
-            Graphics gfxMain = null;
             Bitmap b = new Bitmap(originalBitmap);
-            gfxMain = Graphics.FromImage(b);
+            Graphics gfxMain = Graphics.FromImage(b);
             //counters
             int i, j;
             for (i = 0; i <= originalBitmap.Width - 1; i += 20)
@@ -221,8 +218,6 @@ namespace LMServicePhotogallery
                 {
                     //dimensions for the 'meta-pixel'.
                     int W = 20, H = 10;
-                    //average
-                    Color MainAverage = default(Color);
                     //values for each part of the 'meta-pixel'.
                     int RValueAverage = 0;
                     int GValueAverage = 0;
@@ -284,10 +279,6 @@ namespace LMServicePhotogallery
                     GValueAverage /= W * H;
                     BValueAverage /= W * H;
                     //just make sure that the values arent too saturated (like 255, 255, 298 or something whacked like that). just clipping off values that go out of bounds.
-                    if (AValueAverage > 255)
-                    {
-                        AValueAverage = 255;
-                    }
                     if (AValueAverage > 255)
                     {
                         AValueAverage = 255;
@@ -453,8 +444,7 @@ namespace LMServicePhotogallery
         //'called by the object bar to get the object name (abriged) to show as default precaption
         public override string GetPresetName()
         {
-            string rs = m_ResMan.GetString("RES_ABRVNAME");
-            return rs;
+            return m_ResMan.GetString("RES_ABRVNAME");
         }
 
 
@@ -529,33 +519,25 @@ namespace LMServicePhotogallery
         //called to get the link state of the object. (none, any, inhibit)
         public override int WantLink()
         {
-            int nResult = 0;
-
-            return nResult;
+            return 0;
         }
 
         //called to know if the object support the the default frameWork object events (cutomize state, double-click, shortcut menu)
         public override bool WantDefaultMouseEvents()
         {
-            bool bResult = false;
-
-            return bResult;
+            return false;
         }
 
         //called to know if the object support the default visual actions (select, move, size, cut, copy ...). Those are all disabled when the object is a pagemarker
         public override bool WantDefaultVisualActions()
         {
-            bool bResult = true;
-
-            return bResult;
+            return true;
         }
 
         //called to know if the object support default control bar actions (visible, position)
         public override bool WantDefaultControlBarActions()
         {
-            bool bResult = false;
-
-            return bResult;
+            return false;
         }
 
         //called to prepare the property tab strip according to the object
@@ -647,7 +629,6 @@ namespace LMServicePhotogallery
         {
 
             string imagepath;
-            string urlSrc;
 
             if (CurrentPhotogallery == null)
             {
@@ -662,14 +643,11 @@ namespace LMServicePhotogallery
             {
                 imagepath = CurrentPhotogallery.SelectedAlbum.route.image;
             }
-            urlSrc = imagepath;
 
             // For example, a 250x250 object with the albums button visible gives
             // "<image>?width=250px&height=250px&quality=0&albumsButtonVisible=1".
             string snapshotRoute = "{0}?width={1}px&height={2}px&quality=0&albumsButtonVisible={3}";
-            string snapshotUrl = string.Format(snapshotRoute, urlSrc, m_objectwrp.w.ToString(), m_objectwrp.h.ToString(), (Convert.ToInt32(CurrentPhotogallery.AlbumsButtonVisible)).ToString());
-
-            return snapshotUrl;
+            return string.Format(snapshotRoute, imagepath, m_objectwrp.w, m_objectwrp.h, Convert.ToInt32(CurrentPhotogallery.AlbumsButtonVisible));
         }
 
 
@@ -733,9 +711,7 @@ namespace LMServicePhotogallery
 
         public override bool WantAdvancedVisualActions()
         {
-            bool r = true;
-
-            return r;
+            return true;
         }
 
         /// <summary>

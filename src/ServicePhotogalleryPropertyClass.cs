@@ -15,11 +15,9 @@ namespace LMServicePhotogallery
         public ServicePhotogalleryPropertyClass(CLMObject objet, CLMManageObject manobjet)
         {
             object obj = objet;
-            // SetObjectBase takes the object by ref, so the value is passed through a local and
-            // cast back.
+            // SetObjectBase takes the object by ref, so the value is passed through a local.
             SetObjectBase(ref obj);
-            objet = (LMHypKernelWrp10.CLMObject)obj;
-            m_obj = (OBJServicePhotogallery)manobjet;;
+            m_obj = (OBJServicePhotogallery)manobjet;
 
         }
 

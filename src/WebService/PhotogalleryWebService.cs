@@ -36,8 +36,7 @@ namespace LMServicePhotogallery.WebService
                 string response = WebRequestHelper.GetRequest(InjectPageLanguage(InjectAccessToken(serviceJson.route.list)));
                 if (!string.IsNullOrEmpty(response))
                 {
-                    var data = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Photogallery>>(response);
-                    photogalleries = data;
+                    photogalleries = JsonConvert.DeserializeObject<List<Photogallery>>(response);
                 }
             }
 
