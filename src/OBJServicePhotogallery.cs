@@ -570,32 +570,14 @@ namespace LMServicePhotogallery
 
                 using (WebClient wc = new WebClient())
                 {
-                    // The snapshot is requested at the object's current size, and replaces the
-                    // previous one only while Draw is not using it.
-                    Bitmap snapshot = (Bitmap)Image.FromStream(new MemoryStream(wc.DownloadData(url)));
-                    lock (m_snapshotLock)
-                    {
-                        if (m_snapshot != null)
-                        {
-                            m_snapshot.Dispose();
-                        }
-                        m_snapshot = snapshot;
-                        m_snapshotIsReady = true;
-                    }
+                    // The snapshot is requested at the object's current size.
+                    ReplaceSnapshot((Bitmap)Image.FromStream(new MemoryStream(wc.DownloadData(url))));
                 }
             }
             catch (Exception)
             {
                 m_isLoadingSnapshot = false;
-                lock (m_snapshotLock)
-                {
-                    if (m_snapshot != null)
-                    {
-                        m_snapshot.Dispose();
-                    }
-                    m_snapshot = null;
-                    m_snapshotIsReady = false;
-                }
+                ReplaceSnapshot(null);
             }
 
             try
@@ -604,6 +586,23 @@ namespace LMServicePhotogallery
             }
             catch
             {
+            }
+        }
+
+        /// <summary>
+        /// Disposes of the previous snapshot and puts the given one, or none, in its place, while
+        /// Draw is not using it.
+        /// </summary>
+        private void ReplaceSnapshot(Bitmap snapshot)
+        {
+            lock (m_snapshotLock)
+            {
+                if (m_snapshot != null)
+                {
+                    m_snapshot.Dispose();
+                }
+                m_snapshot = snapshot;
+                m_snapshotIsReady = snapshot != null;
             }
         }
 
